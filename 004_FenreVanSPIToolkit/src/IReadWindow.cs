@@ -5,7 +5,7 @@ namespace FenreVan.SPIToolkit
     /// Read view over a ring sample buffer: a movable window of Size samples addressed by window
     /// index.
     /// </summary>
-    internal interface IReadWindow
+    public interface IReadWindow
     {
         int Size { get; set; }
         void ScrollToBufferEnd();

@@ -321,9 +321,9 @@ namespace FenreVan.SPIToolkit
                     }
                     else
                     {
-                        // Frames beyond the sample's value capacity are ignored until the next
-                        // toggle.
-                        if (countBlockSamples < (NumberOfSPIVectors))
+                        // Frames beyond the sample's value capacity, and those of a block begun
+                        // before EmptyBlockSampleBuffer, are ignored until the next toggle.
+                        if (countBlockSamples > 0 && countBlockSamples < (NumberOfSPIVectors))
                         {
                             (sample.values[countBlockSamples] as STKValue).Value_DU = sampleValue;
                             countBlockSamples++;

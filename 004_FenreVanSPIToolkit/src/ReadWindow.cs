@@ -129,6 +129,13 @@ namespace FenreVan.SPIToolkit  {
         public int SampleCapacity { get { return sampleBuffer.SampleCapacity; } }
 
         /// <summary>
+        /// <see cref="IReadWindow"/>. The sample buffer already holds its sample count to its
+        /// capacity, so there is nothing left to limit.
+        /// </summary>
+        public void LimitSampleCountToCapacity() {
+        }
+
+        /// <summary>
         /// <see cref="IReadWindow"/>
         /// </summary>
         public STKValueTime WindowStartTime() {
@@ -179,7 +186,7 @@ namespace FenreVan.SPIToolkit  {
         /// <summary>
         /// Resets the sample buffer and the window position.
         /// </summary>
-        internal void ResetWindowAndBuffer() {
+        public void ResetWindowAndBuffer() {
             sampleBuffer.ResetBuffer();
             // After a reset the window starts at the buffer's write position, where the next
             // sample will be stored.

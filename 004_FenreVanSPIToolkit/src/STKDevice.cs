@@ -392,7 +392,7 @@ namespace FenreVan.SPIToolkit
                 return;
             IRequestResponse resp = this.Command("wapp.defaults", true);
             if (resp.ResultCode == CMDResultCodes.OK)
-                MsgLog.PostMessage(EnumMessageType.Notification, "SPIToolkit was reset to default configuration.", "");
+                MsgLog.PostMessage(EnumMessageType.Message, "SPIToolkit was reset to default configuration.", "");
             else
                 MsgLog.PostMessage(EnumMessageType.Error, "Loading default configuration failed. Response:" 
                     + resp.ResultCode.ToString(), "");
@@ -410,7 +410,7 @@ namespace FenreVan.SPIToolkit
 
             IRequestResponse resp = this.Command("wapp.flash", true);
             if (resp.ResultCode == CMDResultCodes.OK)
-                MsgLog.PostMessage(EnumMessageType.Notification, "Flashing successfull.", "");
+                MsgLog.PostMessage(EnumMessageType.Message, "Flashing successfull.", "");
             else
                 MsgLog.PostMessage(EnumMessageType.Error, "Flashing failed. Response:"
                     + resp.ResultCode.ToString(), ""); 

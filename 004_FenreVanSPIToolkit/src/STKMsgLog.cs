@@ -16,7 +16,7 @@ namespace FenreVan.SPIToolkit
         internal static void PostOutCommand(string cmd)
         {
             if(logOutCmds)
-                MsgLog.PostMessage(EnumMessageType.Log, "OUT:" + cmd, "");
+                MsgLog.PostMessage(EnumMessageType.Debug, "OUT:" + cmd, "");
         }
 
         /// <summary>
@@ -32,7 +32,7 @@ namespace FenreVan.SPIToolkit
                 strb.AppendFormat("{0:X2} ", pakageData[i + 2]);
                 strb.AppendFormat("{0:X2} ", pakageData[i + 3]);
                 strb.Append(response.ResultCode.ToString());
-                MsgLog.PostMessage(EnumMessageType.Log, "IN_RESP:" + strb, "");
+                MsgLog.PostMessage(EnumMessageType.Debug, "IN_RESP:" + strb, "");
             }
         }
     }
