@@ -6,6 +6,8 @@ using Xunit;
 
 namespace FenreVan.Tests
 {
+    // Shares the collection with the tests that post to MsgLog, so no post lands in these lists.
+    [Collection("STK device")]
     public class MessageLogTests
     {
         static ListView ListOf(MessageControl control)

@@ -378,7 +378,7 @@ namespace FenreVan.Controls.FileRecorder
                     // The '_' symbol is used internally to replace the text separator in the signal names
                     if (value == "_")
                     {
-                        MsgLog.PostMessage(EnumMessageType.Info, "This symbol is not supported as text separator. Use another one.");
+                        MsgLog.PostMessage(EnumMessageType.Message, "This symbol is not supported as text separator. Use another one.", "");
                     }
                     else
                     {
@@ -394,7 +394,7 @@ namespace FenreVan.Controls.FileRecorder
 
         private void PostDontChangeMessage()
         {
-            MsgLog.PostMessage(EnumMessageType.Info, "FileRecorder properties can not be changed while the FileRecorder is still running. First stop the FileRecorder.");
+            MsgLog.PostMessage(EnumMessageType.Message, "FileRecorder properties can not be changed while the FileRecorder is still running. First stop the FileRecorder.", "");
         }
 
         /// <summary>
@@ -444,11 +444,11 @@ namespace FenreVan.Controls.FileRecorder
 
             if (this.signals.Count == 0)
             {
-                MsgLog.PostMessage(EnumMessageType.Warning, "Add at least one signal (per drag and drop) for recording.");
+                MsgLog.PostMessage(EnumMessageType.Warning, "Add at least one signal (per drag and drop) for recording.", "");
                 return this.recording;
             }
 
-            MsgLog.PostMessage(EnumMessageType.Info, "FileRecorder has been started.");
+            MsgLog.PostMessage(EnumMessageType.Message, "FileRecorder has been started.", "");
             // The extension comes from the enum name, e.g. filetype.csv gives "csv".
             string recorderFilePath = GetRecorderFilePath(this.fileName, this.extension.ToString());
 
@@ -465,7 +465,7 @@ namespace FenreVan.Controls.FileRecorder
                 {
                     if (OverwriteFile(recorderFilePath) == false)
                     {
-                        MsgLog.PostMessage(EnumMessageType.Info, "Recording aborted by user.");
+                        MsgLog.PostMessage(EnumMessageType.Message, "Recording aborted by user.", "");
                         return this.recording;
                     }
                 }
@@ -556,8 +556,16 @@ namespace FenreVan.Controls.FileRecorder
             // open recorder folder
             if (Directory.Exists(this.recorderFolder))
             {
-                // Opens the folder in the Windows shell.
-                System.Diagnostics.Process.Start(this.recorderFolder);
+                // Opens the folder in the Windows shell. Where it can't (Mono always throws),
+                // the failure is posted and the file is still closed below.
+                try
+                {
+                    System.Diagnostics.Process.Start(this.recorderFolder);
+                }
+                catch (Exception ex)
+                {
+                    MsgLog.PostException(ex.Message, ex, "");
+                }
             }
 
             // Resets the split counters so the next recording starts again at fragment 000.
@@ -570,7 +578,7 @@ namespace FenreVan.Controls.FileRecorder
             {
                 recorderFileStream.Close();
             }
-            MsgLog.PostMessage(EnumMessageType.Info, "FileRecorder has been stopped.");
+            MsgLog.PostMessage(EnumMessageType.Message, "FileRecorder has been stopped.", "");
 
             // restore the old decimal symbol
             nfi.NumberDecimalSeparator = oldDecimalSymbol;

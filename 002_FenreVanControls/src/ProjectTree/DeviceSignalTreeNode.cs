@@ -7,8 +7,10 @@ namespace FenreVan.Controls.ProjectTree
 {
     public class DeviceSignalTreeNode : BaseTreeNode
     {
-        #region Fields (2)
+        #region Fields (4)
 
+        private MenuItem addSubSignalCommand;
+        private MenuItem removeSubSignalsCommand;
         private TreeSignal signal;
 
         private int subSignalCounter;
@@ -26,6 +28,15 @@ namespace FenreVan.Controls.ProjectTree
             // this also subscribes to name changes and sets the text.
             Signal = signal;
             subSignalCounter = 1;
+
+            addSubSignalCommand = new MenuItem();
+            removeSubSignalsCommand = new MenuItem();
+            contextMenu.MenuItems.AddRange(new MenuItem[] { addSubSignalCommand, removeSubSignalsCommand });
+
+            addSubSignalCommand.Text = "Add subsignal";
+            addSubSignalCommand.Click += new System.EventHandler(addSubSignalCommand_Click);
+            removeSubSignalsCommand.Text = "Remove all subsignals";
+            removeSubSignalsCommand.Click += new System.EventHandler(removeSubSignalsCommand_Click);
         }
 
         #endregion Constructors

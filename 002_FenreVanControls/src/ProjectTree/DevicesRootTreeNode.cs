@@ -17,8 +17,8 @@ namespace FenreVan.Controls.ProjectTree
 			this.SelectedImageIndex = 0;
 
             this.addDevice = new MenuItem();
-            
-            // This menu item is not added to the context menu here.
+            this.contextMenu.MenuItems.AddRange(new MenuItem[] { addDevice });
+
             addDevice.Text = "Add SPIToolkit...";
             addDevice.Click += new System.EventHandler(this.addDevice_Click);
         }

@@ -1,6 +1,7 @@
 using System.Drawing.Design;
 using FenreVan.Controls.FileRecorder;
 using FenreVan.Controls.RecorderChart;
+using FenreVan.TraceChart;
 using System.ComponentModel;
 
 namespace FenreVan.Controls.ProjectTree
@@ -117,7 +118,7 @@ namespace FenreVan.Controls.ProjectTree
             set 
             {
                 frec.DecimalSymbol = value;
-                RecorderChartFactory.MainChart.CSVconfig.DecimalSymbol = value;
+                RecorderChartFactory.MainChart.CSVconfig.DecimalSymbol = (ZedGraphControlSaveDataAsCSV.DecimalSeperator)value;
             }
         }
 

@@ -7,6 +7,7 @@ using System.Drawing;
 using FenreVan.SPIToolkit;
 using FenreVan.MessageLog;
 using FenreVan.TraceChart;
+using ZedGraph;
 using FenreVan.Controls.ProjectTree;
 using FenreVan.Controls.Properties;
 
@@ -175,10 +176,8 @@ namespace FenreVan.Controls.RecorderChart
             // allReadWindowSizesStr. This must run after InitializeComponent, because the combo
             // box does not exist before then.
             toolStripComboBoxWindowSize.SelectedIndex = 6;
-            // The value stored here is a sample count (1000). UpdateReadWindowSizes later uses
-            // this field as a combo box index, which would put the value 1000 at or past the end
-            // of any list. That list end is where such an index is clamped to.
-            this.lastReadWindowSelectionRecording = allReadWindowSizes[toolStripComboBoxWindowSize.SelectedIndex];
+            // The combo box index is stored, as UpdateReadWindowSizes uses this field as one.
+            this.lastReadWindowSelectionRecording = toolStripComboBoxWindowSize.SelectedIndex;
             
             UpdateReadWindowSizes(this.recording);
 		}
@@ -457,10 +456,10 @@ namespace FenreVan.Controls.RecorderChart
                 return;
 
             ZedGraphSignal graphSignal = new ZedGraphSignal(signal);
-            LineItem lineItem = myPane.AddCurve(signal.DisplayName, graphSignal, signal.LineColor, signal.SymbolType);
+            LineItem lineItem = myPane.AddCurve(signal.DisplayName, graphSignal, signal.LineColor, (SymbolType)signal.SymbolType);
             lineItem.Line.IsVisible=signal.LineVisible;
             // Samples are drawn as steps, holding each value until the next sample.
-            lineItem.CurveType = CurveItem.CurveTypes.XYSteps;
+            lineItem.Line.StepType = StepType.ForwardStep;
             // The cast assumes every added signal is a TreeSignal. Any other ITreeSignal would
             // give a null reference here.
             lineItem.Tag = (signal as TreeSignal).SignalID;
@@ -510,7 +509,7 @@ namespace FenreVan.Controls.RecorderChart
                 LineItem lineItem = signals[signal];
                 lineItem.Color = signal.LineColor;
                 lineItem.Label.Text = signal.DisplayName;
-                lineItem.Symbol = new Symbol(signal.SymbolType, signal.LineColor);
+                lineItem.Symbol = new Symbol((SymbolType)signal.SymbolType, signal.LineColor);
                 lineItem.Line.IsVisible = signal.LineVisible;
                 lineItem.Line.Width = signal.Width;
                 // Add unit if available
@@ -733,7 +732,7 @@ namespace FenreVan.Controls.RecorderChart
                 chartStyle = value;
                 // The style is copied into the CSV export settings so saved files follow the
                 // chosen colours.
-                CSVconfig.ChartStyle = value;
+                CSVconfig.ChartStyle = (ZedGraphControlSaveDataAsCSV.ChartStyles)value;
             }
         }
 
@@ -783,7 +782,7 @@ namespace FenreVan.Controls.RecorderChart
             set 
             { 
                 saveStyle = value;
-                CSVconfig.SaveStyle = value;
+                CSVconfig.SaveStyle = (ZedGraphControlSaveDataAsCSV.SaveStyles)value;
             }
         }
 

@@ -63,6 +63,12 @@ namespace FenreVan.Controls.RecorderChart
                  // distance to it
                 s.ReadWindow.StartPosition = startPosition;
             }
+            // Once the lead window is full, the trigger has occurred: a single shot ends on it.
+            IReadWindow r = LeadReadWindow;
+            if (r.SampleCount >= (ulong)r.Size && TriggerEventDetected != null)
+            {
+                TriggerEventDetected();
+            }
         }
 
         /// <summary>

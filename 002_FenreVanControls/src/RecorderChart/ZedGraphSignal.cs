@@ -1,5 +1,6 @@
 using System;
 using FenreVan.TraceChart;
+using ZedGraph;
 using FenreVan.Controls.ProjectTree;
 using FenreVan.Controls.FileRecorder;
 
@@ -8,7 +9,7 @@ namespace FenreVan.Controls.RecorderChart
     /// <summary>
     /// Associates signals in data window with ZedGraph data points
     /// </summary>
-    public class ZedGraphSignal : FenreVan.TraceChart.IPointList, System.ICloneable
+    public class ZedGraphSignal : ZedGraph.IPointList, System.ICloneable
     {
         private ITreeSignal signal;
         private PointPair dataPoint;
