@@ -9,7 +9,6 @@ using FenreVan.Controls;
 using FenreVan.Controls.FileRecorder;
 using FenreVan.Controls.ProjectTree;
 using FenreVan.Controls.RecorderChart;
-using FenreVan.Controls.Resources;
 using FenreVan.MessageLog;
 using FenreVan.PropertyGrid;
 using FenreVan.SPIToolkit;
@@ -104,7 +103,7 @@ namespace FenreVan
 
       // define application title
       this.Text = APP_TITLE + " " + AppVersion;
-      MsgLog.PostMessage(EnumMessageType.Information, "Welcome to FenreVan " + AppVersion, "");
+      MsgLog.PostMessage(EnumMessageType.Message, "Welcome to FenreVan " + AppVersion, "");
 
       // initialize workspace
       InitializeWorkingPanels();
@@ -709,6 +708,7 @@ namespace FenreVan
     {
       FileRecorderFactory.MainFileRecorder.SaveProperties();
       RecorderChartFactory.MainChart.SaveProperties();
+      messageControl1.SyncAndSave();
     }
 
     #region designer layout ...
@@ -1041,6 +1041,7 @@ namespace FenreVan
       this.projectTreeControl1.Size = new System.Drawing.Size(150, 692);
       this.projectTreeControl1.TabIndex = 0;
       this.projectTreeControl1.Enter += new System.EventHandler(this.projectTreeControl1_Enter);
+      this.projectTreeControl1.ImageList = this.treeViewImageList;
       // 
       // welcomeControl
       // 
@@ -1052,6 +1053,7 @@ namespace FenreVan
       this.welcomeControl.Name = "welcomeControl";
       this.welcomeControl.Size = new System.Drawing.Size(837, 569);
       this.welcomeControl.TabIndex = 0;
+      this.welcomeControl.OpenConfigurationClick += new System.EventHandler(this.welcomeControl_openConfiguration_Click);
       // 
       // chartControl
       // 
@@ -1074,6 +1076,9 @@ namespace FenreVan
       this.chartControl.YAxisLimitsAutomatic = true;
       this.chartControl.YAxisLowLimit = 0D;
       this.chartControl.YAxisName = "";
+      this.chartControl.Enter += new System.EventHandler(this.chartControl_Enter);
+      this.chartControl.Click += new System.EventHandler(this.chartControl_Click);
+      this.chartControl.MouseClick += new System.Windows.Forms.MouseEventHandler(this.chartControl_MouseClick);
       // 
       // propertyGridControl1
       // 
@@ -1111,6 +1116,7 @@ namespace FenreVan
       this.Name = "MainForm";
       this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
       this.Text = "FenreVan";
+      this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.MainForm_FormClosing);
       this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.MainForm_FormClosed);
       this.Load += new System.EventHandler(this.MainForm_Load);
       this.DragOver += new System.Windows.Forms.DragEventHandler(this.MainForm_DragOver);
