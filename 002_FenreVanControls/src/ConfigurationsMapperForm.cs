@@ -50,6 +50,7 @@ namespace FenreVan.Controls
                 choice.Items.AddRange(connectedDevices.ToArray());
                 choice.SelectedIndex = System.Math.Max(0, connectedDevices.IndexOf(fileSNR));
                 choice.Width = 160;
+                choice.Anchor = AnchorStyles.Left;
                 tableMapping.Controls.Add(new Label { Text = fileSNR, AutoSize = true, Anchor = AnchorStyles.Left });
                 tableMapping.Controls.Add(choice);
                 choices[fileSNR] = choice;
