@@ -1,0 +1,72 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Windows.Forms;
+using FenreVan.Controls;
+using FenreVan.Controls.ProjectTree;
+using FenreVan.MessageLog;
+using FenreVan.SPIToolkit;
+using Xunit;
+
+namespace FenreVan.Tests
+{
+    /// <summary>
+    /// The program's main window as Program.Main starts it, with the stand-in as the toolkit.
+    /// </summary>
+    [Collection("STK device")]
+    public class ProgramTests
+    {
+        static T Find<T>(Control parent) where T : Control
+        {
+            foreach (Control child in parent.Controls)
+            {
+                T found = child as T ?? Find<T>(child);
+                if (found != null) return found;
+            }
+            return null;
+        }
+
+        static void PumpUntil(Func<bool> done)
+        {
+            for (Stopwatch watch = Stopwatch.StartNew(); !done(); System.Threading.Thread.Sleep(20))
+            {
+                Assert.True(watch.ElapsedMilliseconds < 20000, "timed out");
+                Application.DoEvents();
+            }
+        }
+
+        [Fact]
+        public void MainWindowWelcomesListsTheToolkitAndRecordsWithItsButtons()
+        {
+            // A toolkit that an earlier test of the collection made the factory know raises no
+            // NewDeviceDetected, so the tree is then filled as a fresh start would have done it.
+            bool known = STKDeviceFactory.DeviceNumber > 0;
+            using (MainForm form = new MainForm())
+            {
+                form.Show();
+                Version version = typeof(MainForm).Assembly.GetName().Version;
+                string shown = version.Major + "." + version.Minor + "." + version.Build;
+                Assert.Equal("FenreVan " + shown, form.Text);
+                ListView log = Find<ListView>(Find<MessageControl>(form));
+                Assert.Contains(log.Items.Cast<ListViewItem>(), item => item.SubItems[2].Text == "Welcome to FenreVan " + shown);
+
+                // The refresh timer's device scan puts the toolkit into the tree.
+                ProjectTreeControl tree = Find<ProjectTreeControl>(form);
+                if (known) ProjectTreeFactory.FillProjectTree();
+                PumpUntil(() => tree.DevicesRoot.Nodes.Count == 1);
+                Assert.Equal(16, tree.DevicesRoot.Nodes[0].Nodes.Count);
+
+                ISTKDevice device = STKDeviceFactory.GetDevice(tree.DevicesRoot.Nodes[0].Text);
+                device.Open();
+                ToolStripItem[] buttons = form.Controls.OfType<ToolStrip>().Single().Items.Cast<ToolStripItem>().ToArray();
+                buttons.Single(b => b.Text == "Start Trigger (cont.)").PerformClick();
+                Assert.True(STKDeviceFactory.IsRecording());
+                PumpUntil(() => device.SampleCount > 100);
+                buttons.Single(b => b.Text == "Stop trigger").PerformClick();
+                Assert.False(STKDeviceFactory.IsRecording());
+                form.Close();
+                Assert.False(device.IsOpen);
+            }
+        }
+    }
+}
