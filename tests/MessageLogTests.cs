@@ -52,7 +52,7 @@ namespace FenreVan.Tests
                 }
                 finally { warningFilter.PerformClick(); }
                 ListView list = ListOf(control);
-                Assert.Equal(1, list.Items.Count);
+                Assert.Single(list.Items);
                 Assert.Equal("kept", list.Items[0].SubItems[2].Text);
             }
         }
