@@ -53,10 +53,11 @@ namespace FenreVan.Tests
                 // The refresh timer's device scan puts the toolkit into the tree.
                 ProjectTreeControl tree = Find<ProjectTreeControl>(form);
                 if (known) ProjectTreeFactory.FillProjectTree();
-                PumpUntil(() => tree.DevicesRoot.Nodes.Count == 1);
-                Assert.Equal(16, tree.DevicesRoot.Nodes[0].Nodes.Count);
+                Func<DeviceTreeNode> toolkit = () => tree.DevicesRoot.Nodes.OfType<DeviceTreeNode>().FirstOrDefault(n => n.DeviceSNR == "STK00001");
+                PumpUntil(() => toolkit() != null);
+                Assert.Equal(16, toolkit().Nodes.Count);
 
-                ISTKDevice device = STKDeviceFactory.GetDevice(tree.DevicesRoot.Nodes[0].Text);
+                ISTKDevice device = STKDeviceFactory.GetDevice(toolkit().DeviceSNR);
                 device.Open();
                 ToolStripItem[] buttons = form.Controls.OfType<ToolStrip>().Single().Items.Cast<ToolStripItem>().ToArray();
                 buttons.Single(b => b.Text == "Start Trigger (cont.)").PerformClick();
@@ -67,6 +68,8 @@ namespace FenreVan.Tests
                 form.Close();
                 Assert.False(device.IsOpen);
             }
+            // The closed window stays on the factory's NewDeviceDetected: later tests give it a live tree.
+            ProjectTreeFactory.ProjectTree = new ProjectTreeControl();
         }
     }
 }

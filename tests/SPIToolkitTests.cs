@@ -70,8 +70,12 @@ namespace FenreVan.Tests
             device.Open();
             try
             {
+                // A serial number that no scan has seen is a toolkit that is not plugged in.
+                ISTKDevice unseen = STKDeviceFactory.GetDevice("XYZ99");
                 STKDeviceFactory.UpdateDeviceList();
                 Assert.Equal(DeviceState.Open, device.DeviceState);
+                Assert.Equal(DeviceState.Unplugged, unseen.DeviceState);
+                Assert.Equal(STKDevice.spiToolkitDeviceType, unseen.DeviceType);
                 STKDeviceFactory.ResetSignalBuffers();
                 STKDeviceFactory.StartRecording();
                 WaitFor(() => device.SampleCount >= 300 && device.ByteRate_Hz > 0);
@@ -235,6 +239,12 @@ namespace FenreVan.Tests
             Assert.Null(Flash(header, data, "S111003848656C6C6F20776F726C642E0A0042", "S5030003F9", end));
             string error = Flash(header, data.Replace("7C08", "7C09"), end);
             Assert.Contains("ERROR_CHECKSUM", error);
+
+            // A file that can't be read leaves the toolkit free.
+            Assert.Throws<FileNotFoundException>(() => new SRecLoader().StartFlash(Snr, Path.Combine(Path.GetTempPath(), "missing.s19")));
+            ISTKDevice device = STKDeviceFactory.GetDevice(Snr);
+            device.Open();
+            device.Close();
         }
     }
 }

@@ -486,12 +486,9 @@ namespace FenreVan
         // Refresh the PropertyGrid only if it doesn't have the focus.
         // Otherwise editing the grid isn't possible anymore :-)
         System.Windows.Forms.Control testControl = FindFocusedControl(this);
-        string typeString = "";
-        if(testControl != null)
-          typeString = testControl.GetType().ToString();
-        // Focus inside the grid's internal editor has a type name containing PropertyGridInternal.
-        // Refreshing then would discard the edit in progress.
-        if (!typeString.Contains("PropertyGridInternal"))
+        // Focus on a control inside the grid (its editor, or the button of an open drop-down list)
+        // means an edit is in progress. Refreshing then would discard it.
+        if (!this.propertyGridControl1.Contains(testControl))
           this.propertyGridControl1.Refresh();
 
         device.SendChangedProperties();                 // Just checks if the properties of the device have changed, and updates

@@ -91,6 +91,9 @@ namespace FenreVan
     private void loader_OnFlashProgress(object sender, int progress, string message)
     {
       flashProgressBar.Value = Math.Max(0, Math.Min(100, progress));
+      statusLabel.Text = message;
+      // Painted at once: during a flash the queued progress steps leave no time for a later paint.
+      statusLabel.Update();
     }
 
     private void loader_OnFlashFinished(object sender)
@@ -98,8 +101,8 @@ namespace FenreVan
       SetBusy(false);
       if (loader.WasFlashingSuccessful())
       {
+        // The status label keeps the loader's last message with the bytes flashed.
         flashProgressBar.Value = 100;
-        statusLabel.Text = "Firmware update finished.";
         MsgLog.PostMessage(EnumMessageType.Message, "Firmware of " + deviceComboBox.SelectedItem + " updated from " + fileTextBox.Text, "");
       }
       else

@@ -59,10 +59,13 @@ namespace FenreVan.Controls
             // 
             this.textBoxSNR.Location = new System.Drawing.Point(100, 12);
             this.textBoxSNR.Size = new System.Drawing.Size(160, 20);
+            this.textBoxSNR.TextChanged += (sender, e) => this.buttonOK.Enabled = this.textBoxSNR.Text.Length > 0;
             // 
             // buttonOK
             // 
+            // OK is taken only with a serial number.
             this.buttonOK.DialogResult = System.Windows.Forms.DialogResult.OK;
+            this.buttonOK.Enabled = false;
             this.buttonOK.Location = new System.Drawing.Point(104, 45);
             this.buttonOK.Text = "OK";
             // 

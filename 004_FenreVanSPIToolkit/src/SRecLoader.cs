@@ -182,6 +182,10 @@ namespace FenreVan.SPIToolkit
             // number directly; a second open of an FTDI device fails while it is held.
             if (deviceForFlashing.IsOpen) deviceForFlashing.Close();
 
+            // The file is read before the handle is opened, so a file that can't be read leaves
+            // the device free.
+            szBuffer = File.ReadAllBytes(srecFilePath);		// buffer to hold an entire '.srf' file
+
             // A fresh FTDI handle is made for every flash and is closed and dropped at the end of
             // DoWork, on success and on failure alike.
             ftdiDevice = FTDIFactory.MakeFTDIDevice();
@@ -189,7 +193,6 @@ namespace FenreVan.SPIToolkit
             ConfigureFTDIDevice();
 
             //**************** start flashing
-            szBuffer = File.ReadAllBytes(srecFilePath);		// buffer to hold an entire '.srf' file
             // Cleared before each run so WasFlashingSuccessful reports only the latest flash; it
             // stays null until the worker stores an exception.
             bgFlashException = null; //reset

@@ -87,9 +87,8 @@ namespace FenreVan.SPIToolkit {
         /// <see cref="ISTKDevice"/>
         /// </returns>
         public static ISTKDevice GetDevice(string deviceSNR) {
-            // Unknown serial numbers are created on demand, so this never returns null;
-            // MakeSTKDevice needs the serial number to be in deviceListSnrType, which is filled
-            // only by a device scan.
+            // Unknown serial numbers are created on demand, so this never returns null; one that
+            // no device scan has seen is made as an SPI Toolkit that is not plugged in.
             if (!deviceList.ContainsKey(deviceSNR)) {
                 AddNewDevice(deviceSNR);
             }
@@ -184,8 +183,12 @@ namespace FenreVan.SPIToolkit {
         }
 
         private static ISTKDevice MakeSTKDevice(string deviceSNR) {
-            // Throws KeyNotFoundException if the serial number was never seen in a device scan.
-            STKDevice newDevice = new STKDevice(deviceSNR, deviceListSnrType[deviceSNR]);
+            // A serial number never seen in a device scan is taken as an SPI Toolkit.
+            string deviceType;
+            if (!deviceListSnrType.TryGetValue(deviceSNR, out deviceType)) {
+                deviceType = STKDevice.spiToolkitDeviceType;
+            }
+            STKDevice newDevice = new STKDevice(deviceSNR, deviceType);
             MultiVariableParser mvp = new MultiVariableParser(newDevice.STKBuffer);
             // The buffer is sized and its vectors set before the signals are built, because one
             // signal is made per buffer vector.
