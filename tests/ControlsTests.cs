@@ -14,7 +14,9 @@ using FenreVan.Controls.FileRecorder;
 using FenreVan.Controls.ProjectTree;
 using FenreVan.Controls.RecorderChart;
 using FenreVan.SPIToolkit;
+using FenreVan.TraceChart;
 using Xunit;
+using ZedGraph;
 
 namespace FenreVan.Tests
 {
@@ -90,6 +92,15 @@ namespace FenreVan.Tests
             STKDeviceFactory.StopRecording();
         }
 
+        /// <summary>
+        /// Drops a signal or sub-signal on the tree, as a drag onto its FileRecorder node does.
+        /// </summary>
+        void DropOnTree(object signal)
+        {
+            MethodInfo drop = typeof(ProjectTreeControl).GetMethod("treeView_DragDrop", BindingFlags.NonPublic | BindingFlags.Instance);
+            drop.Invoke(tree, new object[] { tree.TreeView, new DragEventArgs(new DataObject(signal), 0, 0, 0, DragDropEffects.Move, DragDropEffects.Move) });
+        }
+
         [Fact]
         public void TreeListsTheToolkitAndItsMenuConnectsIt()
         {
@@ -112,22 +123,29 @@ namespace FenreVan.Tests
             MenuItem add = node.NodeContextMenu.MenuItems[0];
             add.PerformClick();
             add.PerformClick();
+            // A removed sub-signal leaves the file recorder too.
+            TreeSubSignal first = ((SubSignalTreeNode)node.Nodes[0]).Signal;
+            DropOnTree(first);
             ((SubSignalTreeNode)node.Nodes[0]).NodeContextMenu.MenuItems[0].PerformClick();
             add.PerformClick();
             Assert.Equal(new[] { "TSPI3_2", "TSPI3_3" }, node.Nodes.Cast<TreeNode>().Select(n => n.Text));
+            TreeSubSignal last = ((SubSignalTreeNode)node.Nodes[1]).Signal;
+            DropOnTree(last);
+            Assert.True(last.IsInFileRecorder);
 
             node.NodeContextMenu.MenuItems[1].PerformClick();
             Assert.Empty(node.Nodes);
+            Assert.False(first.IsInFileRecorder);
+            Assert.False(last.IsInFileRecorder);
         }
 
         [Fact]
         public void SignalDroppedOnTheFileRecorderNodeIsRecordedOnce()
         {
             TreeSignal signal = Signal("TSPI4");
-            MethodInfo drop = typeof(ProjectTreeControl).GetMethod("treeView_DragDrop", BindingFlags.NonPublic | BindingFlags.Instance);
             FileRecorder recorder = FileRecorderFactory.MainFileRecorder = new FileRecorder();
             for (int i = 0; i < 2; i++)
-                drop.Invoke(tree, new object[] { tree.TreeView, new DragEventArgs(new DataObject(signal), 0, 0, 0, DragDropEffects.Move, DragDropEffects.Move) });
+                DropOnTree(signal);
 
             Assert.Equal(new[] { signal }, tree.FileRecorder.Nodes.Cast<FileRecorderSignalTreeNode>().Select(n => n.Signal));
             Assert.True(signal.IsInFileRecorder);
@@ -184,13 +202,19 @@ namespace FenreVan.Tests
         }
 
         [Fact]
-        public void FileRecorderRefusesAMissingFolder()
+        public void FileRecorderRefusesAMissingFolderAndNamesItsFileByDate()
         {
             FileRecorder recorder = new FileRecorder();
             recorder.RecorderFolder = Path.Combine(folder, "missing");
             recorder.AddSignal(Signal("TSPI0"));
             Assert.Equal("RecorderFolder does not exist.", Assert.Throws<Exception>(() => recorder.StartRecording()).Message);
             Assert.False(recorder.IsRecording);
+
+            recorder.RecorderFolder = folder;
+            recorder.FileNameFormat = FileRecorder.FileNameFormats.Prefix_Date;
+            Assert.True(recorder.StartRecording());
+            recorder.StopRecording();
+            Assert.True(File.Exists(Path.Combine(folder, "rec_FileName__" + DateTime.Today.ToString("yyyy-MM-dd") + "_.csv")));
         }
 
         [Fact]
@@ -294,6 +318,65 @@ namespace FenreVan.Tests
             chart.UpdateChart();
             Assert.Equal(1, triggers);
             Assert.True(signal.IsInChart);
+        }
+
+        [Fact]
+        public void ChartSettingsFromThePropertyGridReachThePane()
+        {
+            // The object that MainForm shows in the grid for the chart.
+            RecorderChartProperties settings = new RecorderChartProperties();
+            GraphPane pane = ((FenreVan.TraceChart.ZedGraphControl)chart.Controls.Find("zg1", true)[0]).GraphPane;
+            settings.Title = "Run 1";
+            settings.ShowLegend = false;
+            settings.YAxisHighLimit = 800;
+            settings.YAxisLowLimit = 900; // not below the high limit: refused
+            settings.YAxisLowLimit = -5;
+            settings.YAxisLimitsAutomatic = false;
+            settings.CustomName = "Time [ms]";
+            settings.XAxisUnit = XAxisUnits.Custom_time;
+            settings.ChartStyle = ChartStyle.Printable;
+            chart.UpdateChart();
+
+            Assert.Equal(new object[] { "Run 1", false, -5.0, 800.0, "Time [ms]", Color.White.ToArgb() },
+                new object[] { pane.Title.Text, pane.Legend.IsVisible, pane.YAxis.Scale.Min, pane.YAxis.Scale.Max, pane.XAxis.Title.Text, pane.Chart.Fill.Color.ToArgb() });
+            Assert.Equal(ZedGraphControlSaveDataAsCSV.ChartStyles.Printable, chart.CSVconfig.ChartStyle);
+        }
+
+        [Fact]
+        public void SaveDataAsCsvWritesTheChartsCurvesWithTheChosenSymbols()
+        {
+            TreeSignal counter = Signal("TSPI0"), constant = Signal("TSPI1");
+            counter.DisplayName = "count";
+            constant.DisplayName = "raw'1";
+            chart.AddSignal(counter);
+            chart.AddSignal(constant);
+            Record(50, () => chart.StartRecording(false), chart.UpdateChart);
+            STKDeviceFactory.StopRecording();
+            chart.StopRecording();
+            chart.UpdateChart();
+            FenreVan.TraceChart.ZedGraphControl graph = (FenreVan.TraceChart.ZedGraphControl)chart.Controls.Find("zg1", true)[0];
+            chart.CSVconfig.DecimalSymbol = ZedGraphControlSaveDataAsCSV.DecimalSeperator.Point;
+            chart.CSVconfig.EntrySeparator = "|";
+            chart.CSVconfig.TextSeparator = "'";
+            string file = Path.Combine(folder, "chart.csv");
+
+            // What the chart's "Save data as CSV..." item does with the file chosen in its dialog.
+            graph.csvConfig.SaveData(graph.GraphPane.CurveList, file);
+
+            string[] lines = File.ReadAllLines(file);
+            Assert.Equal("'Time count'|'count'|'Time raw_1'|'raw_1'|", lines[0]);
+            Assert.Equal(graph.GraphPane.CurveList[0].Points.Count, lines.Length - 1);
+            Assert.True(lines.Length > 10);
+            int lastCount = -1;
+            foreach (string[] fields in lines.Skip(1).Select(l => l.Split('|')))
+            {
+                Assert.Equal(new[] { fields[0], Raw1.ToString(), "" }, new[] { fields[2], fields[3], fields[4] });
+                Assert.DoesNotContain(",", fields[0]);
+                double.Parse(fields[0], CultureInfo.InvariantCulture);
+                int count = int.Parse(fields[1]);
+                Assert.True(lastCount < 0 || count == (lastCount + 1) % 1000, "rows lost or repeated");
+                lastCount = count;
+            }
         }
 
         [Fact]

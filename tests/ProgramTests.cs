@@ -1,8 +1,10 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using FenreVan.Controls;
+using FenreVan.Controls.FileRecorder;
 using FenreVan.Controls.ProjectTree;
 using FenreVan.MessageLog;
 using FenreVan.SPIToolkit;
@@ -14,7 +16,7 @@ namespace FenreVan.Tests
     /// The program's main window as Program.Main starts it, with the stand-in as the toolkit.
     /// </summary>
     [Collection("STK device")]
-    public class ProgramTests
+    public class ProgramTests : IDisposable
     {
         static T Find<T>(Control parent) where T : Control
         {
@@ -65,11 +67,39 @@ namespace FenreVan.Tests
                 PumpUntil(() => device.SampleCount > 100);
                 buttons.Single(b => b.Text == "Stop trigger").PerformClick();
                 Assert.False(STKDeviceFactory.IsRecording());
+
+                // Free SampleMemory empties the buffers, and the next recording fills them again.
+                ((ToolStripDropDownButton)buttons.Single(b => b.Text == "Tools")).DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "Free SampleMemory").PerformClick();
+                Assert.Equal(0ul, device.SampleCount);
+                Assert.Null(((STKDevice)device).STKBuffer.TimeBase);
+
+                // With the file recorder on, closing the window while recording leaves a whole last row.
+                FileRecorder recorder = FileRecorderFactory.MainFileRecorder;
+                recorder.RecorderFolder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "fenrevan-" + Guid.NewGuid().ToString("N"))).FullName;
+                recorder.EntrySeparator = ";";
+                recorder.SplitFile = false;
+                recorder.ActivateRecorder = true;
+                recorder.AddSignal(ProjectTreeFactory.GetSignalFromDeviceRoot("STK00001", "TSPI0"));
+                buttons.Single(b => b.Text == "Start Trigger (cont.)").PerformClick();
+                PumpUntil(() => device.SampleCount > 2000);
                 form.Close();
                 Assert.False(device.IsOpen);
+                string[] rows = File.ReadAllText(Directory.GetFiles(recorder.RecorderFolder).Single()).Split('\n');
+                Directory.Delete(recorder.RecorderFolder, true);
+                Assert.True(rows.Length > 3);
+                Assert.Equal("", rows.Last());
+                Assert.All(rows.Take(rows.Length - 1), row => Assert.Equal(3, row.Split(';').Length));
             }
-            // The closed window stays on the factory's NewDeviceDetected: later tests give it a live tree.
+        }
+
+        /// <summary>
+        /// The closed window stays on the factory's NewDeviceDetected and as the log's service:
+        /// later tests give it a live tree and no log.
+        /// </summary>
+        public void Dispose()
+        {
             ProjectTreeFactory.ProjectTree = new ProjectTreeControl();
+            MsgLog.MessageService = null;
         }
     }
 }

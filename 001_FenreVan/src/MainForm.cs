@@ -240,6 +240,8 @@ namespace FenreVan
       try
       {
         timerRefresh.Stop();
+        // Writes the samples still pending and closes the CSV before the devices close.
+        FileRecorderFactory.MainFileRecorder.StopRecording();
         STKDeviceFactory.CloseAll();
       }
       catch (Exception ex)

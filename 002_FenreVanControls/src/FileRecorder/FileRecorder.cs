@@ -695,8 +695,8 @@ namespace FenreVan.Controls.FileRecorder
                     return postfixFileString + "_" + postifx + "." + extension;
 
                 case FileNameFormats.Prefix_Date:
-                    // The date is formatted with the current culture's short date pattern.
-                    return postfixFileString + "_" + DateTime.Today.ToShortDateString()
+                    // The date is written as yyyy-MM-dd, which holds no path characters.
+                    return postfixFileString + "_" + DateTime.Today.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)
                         + "_" + postifx + "." + extension;
 
                 case FileNameFormats.Prefix_Index:
@@ -721,7 +721,7 @@ namespace FenreVan.Controls.FileRecorder
                     // find index postfix which is not already used
                     while (postfixIndex < 1000)
                     {
-                        string outputFilePath = postfixFileString + "_" + DateTime.Today.ToShortDateString()
+                        string outputFilePath = postfixFileString + "_" + DateTime.Today.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)
                             + "_" + postfixIndex.ToString("D3") + "_" + postifx + "." + extension;
 
                         if (!File.Exists(outputFilePath))

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
+using FenreVan.Controls.FileRecorder;
 using FenreVan.Controls.RecorderChart;
 namespace FenreVan.Controls.ProjectTree
 {
@@ -77,6 +78,7 @@ namespace FenreVan.Controls.ProjectTree
                 ProjectTreeFactory.RemoveFileRecorderSubSignalNode(subSignals[counter]);
 
                 RecorderChartFactory.MainChart.RemoveSignal(subSignals[counter]);
+                FileRecorderFactory.MainFileRecorder.RemoveSignal(subSignals[counter]);
                 Nodes[counter].Remove();
             }
             subSignalCounter = 1;

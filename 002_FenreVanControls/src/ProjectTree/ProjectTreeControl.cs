@@ -100,7 +100,8 @@ namespace FenreVan.Controls.ProjectTree
 
         private void treeView_AfterSelect(object sender, TreeViewEventArgs e)
         {
-            if (OnSelectionChanged != null)
+            // Mono's TreeView raises AfterSelect also when no node is left selected.
+            if (OnSelectionChanged != null && Selected != null)
                 OnSelectionChanged(Selected);
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
+using FenreVan.Controls.FileRecorder;
 using FenreVan.Controls.RecorderChart;
 using FenreVan.MessageLog;
 namespace FenreVan.Controls.ProjectTree
@@ -55,8 +56,8 @@ namespace FenreVan.Controls.ProjectTree
         #region Methods
 
         /// <summary>
-        /// Detaches the sub-signal from chart nodes, file recorder nodes and the chart before
-        /// removing this node; failures are logged instead of thrown.
+        /// Detaches the sub-signal from chart nodes, file recorder nodes, the chart and the file
+        /// recorder before removing this node; failures are logged instead of thrown.
         /// </summary>
         private void removeCommand_Click(object sender, System.EventArgs e)
         {
@@ -66,6 +67,7 @@ namespace FenreVan.Controls.ProjectTree
                 ProjectTreeFactory.RemoveFileRecorderSubSignalNode(signal);
 
                 RecorderChartFactory.MainChart.RemoveSignal(signal);
+                FileRecorderFactory.MainFileRecorder.RemoveSignal(signal);
 
                 Remove();
             }

@@ -263,7 +263,7 @@ namespace FenreVan.Controls.ProjectTree
             }
         }
 
-        [Category("DataType")]
+        [Category("Data type")]
         [Description("Sets the data type for this signal.")]
         public SignalDataTypes DataType
         {

@@ -131,7 +131,7 @@ namespace FenreVan.Controls.RecorderChart
             this.toolStripProgressBarBuffer.Size = new System.Drawing.Size(100, 22);
             this.toolStripProgressBarBuffer.Style = System.Windows.Forms.ProgressBarStyle.Continuous;
             this.toolStripProgressBarBuffer.ToolTipText = "Sample window overview";
-            this.toolStripProgressBarBuffer.Click += new System.EventHandler(this.toolStripProgressBarBuffer_Click);
+            this.toolStripProgressBarBuffer.ProgressBar.MouseClick += new System.Windows.Forms.MouseEventHandler(this.toolStripProgressBarBuffer_Click);
             // 
             // toolStripButtonNextSmp
             // 
