@@ -248,8 +248,8 @@ namespace FenreVan.Tests
         public void SavedSignalAndSubSignalSettingsReadBack()
         {
             TreeSignal signal = Signal("TSPI2");
-            signal.DisplayName = "speed <rpm>";
-            signal.LineColor = Color.Blue;
+            signal.DisplayName = "speed <rpm> & temp";
+            signal.LineColor = Color.FromArgb(10, 200, 30); // a custom colour, saved as its ARGB hex
             signal.Scale = 0.25;
             signal.Offset = -3;
             signal.DataType = SignalDataTypes.INT16;
@@ -269,11 +269,11 @@ namespace FenreVan.Tests
             TreeSubSignal readSub = new TreeSubSignal(signal.STKSignal);
             readSub.SetObjectData(device.SelectSingleNode("SubSignalTreeNode[@id='TSPI2'][@subindex='4']"));
 
-            Assert.Equal("speed  rpm ", readSignal.DisplayName);
-            Assert.Equal(Color.Blue.ToArgb(), readSignal.LineColor.ToArgb());
+            Assert.Equal("speed  rpm  & temp", readSignal.DisplayName);
+            Assert.Equal(Color.FromArgb(10, 200, 30).ToArgb(), readSignal.LineColor.ToArgb());
             Assert.Equal(new object[] { 0.25, -3.0, SignalDataTypes.INT16, true, true },
                 new object[] { readSignal.Scale, readSignal.Offset, readSignal.DataType, readSignal.IsInChart, readSignal.IsInFileRecorder });
-            Assert.Equal("speed  rpm _4", readSub.DisplayName);
+            Assert.Equal("speed  rpm  & temp_4", readSub.DisplayName);
             Assert.Equal(new[] { 3, 14 }, Enumerable.Range(0, 15).Where(i => (bool)typeof(TreeSubSignal).GetProperty("Bit" + i.ToString("D2")).GetValue(readSub)));
             Assert.False(readSub.IsInChart);
             Assert.True(readSub.IsInFileRecorder);

@@ -145,7 +145,7 @@ namespace FenreVan
     /// </summary>
     private void welcomeControl_openConfiguration_Click(object sender, EventArgs e)
     {
-      openConfiguration();
+      openConfigurationToolStripMenuItem_Click(sender, e);
     }
 
     #endregion

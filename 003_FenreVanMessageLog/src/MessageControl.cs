@@ -43,6 +43,9 @@ namespace FenreVan.MessageLog
             additionalInfoText = listView.Columns[4].Text;
 
             UpdateColumnWidth(true);
+            // Subscribed only now: autoscaling may resize the list inside InitializeComponent, and
+            // reading the designer's widths back then would overwrite the saved ones.
+            this.listView.SizeChanged += new System.EventHandler(this.listView_SizeChanged);
             UpdateContextMenu();
 
             // The most recently constructed control becomes the target of MsgLog. Entries posted
@@ -550,6 +553,8 @@ namespace FenreVan.MessageLog
             this.versionHeader,
             this.additionalInfoHeader});
             this.listView.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.listView.FullRowSelect = true;
+            this.listView.HideSelection = false;
             this.listView.LargeImageList = this.imageList;
             this.listView.Location = new System.Drawing.Point(0, 25);
             this.listView.Margin = new System.Windows.Forms.Padding(2, 2, 2, 2);
@@ -560,7 +565,6 @@ namespace FenreVan.MessageLog
             this.listView.UseCompatibleStateImageBehavior = false;
             this.listView.View = System.Windows.Forms.View.Details;
             this.listView.SelectedIndexChanged += new System.EventHandler(this.listView_SelectedIndexChanged);
-            this.listView.SizeChanged += new System.EventHandler(this.listView_SizeChanged);
             this.listView.MouseUp += new System.Windows.Forms.MouseEventHandler(this.listView_MouseUp);
             // 
             // typeHeader

@@ -526,8 +526,10 @@ namespace FenreVan.Controls.ProjectTree
                         DisplayName = node.InnerText.ToString();
                         break;
                     case "LineColor":
-                        // Color.FromName takes the name written by AppendAllProperties.
-                        LineColor = System.Drawing.Color.FromName(node.InnerText.ToString());
+                        // AppendAllProperties writes Color.Name: a known colour's name, or the
+                        // ARGB hex of any other colour, for example "ff0ac81e".
+                        Color savedColor = System.Drawing.Color.FromName(node.InnerText.ToString());
+                        LineColor = savedColor.IsKnownColor ? savedColor : System.Drawing.Color.FromArgb(System.Convert.ToInt32(node.InnerText, 16));
                         break;
                     case "LineVisible":
                         LineVisible = System.Convert.ToBoolean(node.InnerText.ToString());
@@ -609,8 +611,8 @@ namespace FenreVan.Controls.ProjectTree
 
         private void AppendProperty(StringBuilder strb, string propID, string value)
         {
-            // The value is written as element text without XML escaping.
-            strb.AppendLine("<property id=\"" + propID + "\">" + value + "</property>");
+            // The value is written as element text, XML escaped.
+            strb.AppendLine("<property id=\"" + propID + "\">" + System.Security.SecurityElement.Escape(value) + "</property>");
         }
 
         [Browsable(false)]
