@@ -93,8 +93,8 @@ namespace FenreVan.Tests
         }
 
         /// <summary>
-        /// The closed window stays on the factory's NewDeviceDetected and as the log's service:
-        /// later tests give it a live tree and no log.
+        /// The closed window stays subscribed to NewDeviceDetected and stays the log's service, so
+        /// it is handed a live tree and taken off the log for the tests after it.
         /// </summary>
         public void Dispose()
         {
