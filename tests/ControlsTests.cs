@@ -6,6 +6,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
@@ -167,12 +168,14 @@ namespace FenreVan.Tests
             recorder.SplitMaxSampleCount = 100;
             recorder.AddSignal(counter);
             recorder.AddSignal(constant);
+            // An earlier recording of one fragment took index 000: every fragment goes to index 001.
+            File.WriteAllText(Path.Combine(folder, "rec_FileName__000_000.csv"), "");
 
             Record(250, () => Assert.True(recorder.StartRecording()), recorder.RecordSamples);
             recorder.StopRecording();
             STKDeviceFactory.StopRecording();
 
-            string[] files = Directory.GetFiles(folder, "rec_*.csv").OrderBy(f => f).ToArray();
+            string[] files = Directory.GetFiles(folder, "rec_FileName__001_*.csv").OrderBy(f => f).ToArray();
             Assert.True(files.Length >= 3);
             NumberFormatInfo comma = new NumberFormatInfo { NumberDecimalSeparator = "," };
             double lastTime = -1;
@@ -242,6 +245,14 @@ namespace FenreVan.Tests
             sub.Bit14 = sub.Bit03 = sub.Bit00 = true;
             sub.Scale = 2;
             Assert.Equal(12.0, sub.GetYFromWindow(0)); // bits 14, 3, 0 of 0x4008 are 1, 1, 0
+            // The binary form keeps the chosen bits.
+            using (MemoryStream stream = new MemoryStream())
+            {
+                BinaryFormatter formatter = new BinaryFormatter();
+                formatter.Serialize(stream, sub);
+                stream.Position = 0;
+                Assert.Equal(12.0, ((TreeSubSignal)formatter.Deserialize(stream)).GetYFromWindow(0));
+            }
         }
 
         [Fact]

@@ -140,15 +140,18 @@ namespace FenreVan.Controls
 				currentDevicesList.Add( node.DeviceSNR );
 			}
 			
-			ConfigurationsMapperForm configurationsMapperForm = new ConfigurationsMapperForm();
-			// If the lists cannot be filled, an empty mapping is returned and nothing is loaded.
-			if ( !configurationsMapperForm.FillConfigurationsLists( currentDevicesList, root ))
-				return deviceIDMapsReturn;
-			
-			if ( configurationsMapperForm.ShowDialog() == System.Windows.Forms.DialogResult.OK )
+			// The dialog is disposed when it is done with, as a form shown modally is not.
+			using ( ConfigurationsMapperForm configurationsMapperForm = new ConfigurationsMapperForm() )
 			{
-				// Cancelling the dialog also leaves the mapping empty.
-				deviceIDMapsReturn = configurationsMapperForm.GetDeviceIDMapping();
+				// If the lists cannot be filled, an empty mapping is returned and nothing is loaded.
+				if ( !configurationsMapperForm.FillConfigurationsLists( currentDevicesList, root ))
+					return deviceIDMapsReturn;
+				
+				if ( configurationsMapperForm.ShowDialog() == System.Windows.Forms.DialogResult.OK )
+				{
+					// Cancelling the dialog also leaves the mapping empty.
+					deviceIDMapsReturn = configurationsMapperForm.GetDeviceIDMapping();
+				}
 			}
 			return deviceIDMapsReturn;
 		}
@@ -262,7 +265,8 @@ namespace FenreVan.Controls
 
         public static void RemoveChartSubSignalNode(TreeSubSignal signal)
 		{
-            foreach (Object node in tree.Chart.Nodes)
+            // A copy is enumerated, since matching nodes are removed from the collection.
+            foreach (Object node in new System.Collections.ArrayList(tree.Chart.Nodes))
             {
 				// Exact type match, so subclasses of the node type are not matched.
 				Type typeNode = typeof(ChartSubSignalTreeNode);
@@ -274,7 +278,6 @@ namespace FenreVan.Controls
 						&&
 						(( node as ChartSubSignalTreeNode).Signal.SubIndex == signal.SubIndex ))
 					{
-						// The node is removed while the same collection is being enumerated.
 						tree.Chart.Nodes.Remove( node as ChartSubSignalTreeNode );
                         tree.CallOnDelete(node as ChartSubSignalTreeNode);
                     }
@@ -284,7 +287,7 @@ namespace FenreVan.Controls
 
 		public static void RemoveChartSignalNode(TreeSignal signal)
 		{
-			foreach ( Object node in tree.Chart.Nodes )
+			foreach ( Object node in new System.Collections.ArrayList( tree.Chart.Nodes ))
 			{
 				Type typeNode = typeof( ChartSignalTreeNode );
 				if ( node.GetType() == typeNode )
@@ -402,7 +405,7 @@ namespace FenreVan.Controls
 		
 		public static void RemoveFileRecorderSubSignalNode( TreeSubSignal signal )
 		{
-			foreach ( Object node in tree.FileRecorder.Nodes )
+			foreach ( Object node in new System.Collections.ArrayList( tree.FileRecorder.Nodes ))
 			{
 				Type typeNode = typeof( FileRecorderSubSignalTreeNode );
 				if ( node.GetType() == typeNode )
@@ -421,7 +424,7 @@ namespace FenreVan.Controls
 		
 		public static void RemoveFileRecorderSignalNode( TreeSignal signal )
 		{
-			foreach ( Object node in tree.FileRecorder.Nodes )
+			foreach ( Object node in new System.Collections.ArrayList( tree.FileRecorder.Nodes ))
 			{
 				Type typeNode = typeof( FileRecorderSignalTreeNode );
 				if ( node.GetType() == typeNode )

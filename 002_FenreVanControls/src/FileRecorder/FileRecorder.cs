@@ -86,6 +86,11 @@ namespace FenreVan.Controls.FileRecorder
         /// becomes "007".
         /// </summary>
         UInt16 postFix = 0;
+        /// <summary>
+        /// Index that the Index formats chose for the first fragment; later fragments of the same
+        /// recording keep it.
+        /// </summary>
+        private int recordingIndex = 0;
 
         private string fileName = "FileName";
         private DecimalSeperator decimalSymbol = DecimalSeperator.Comma;
@@ -675,7 +680,8 @@ namespace FenreVan.Controls.FileRecorder
         /// </summary>
         private string GetRecorderFilePath(string signalName, string extension)
         {
-            int postfixIndex = 0;
+            // A later split fragment starts the search at its recording's index.
+            int postfixIndex = this.postFix > 0 ? this.recordingIndex : 0;
 
             string postifx = "";
 
@@ -700,8 +706,9 @@ namespace FenreVan.Controls.FileRecorder
                         + "_" + postifx + "." + extension;
 
                 case FileNameFormats.Prefix_Index:
-                    // Tries indexes 000 to 999 and returns the first unused path. If all 1000
-                    // exist, it returns the name without an index, even if that file exists.
+                    // Tries indexes 000 to 999 (a later fragment from its recording's index on)
+                    // and returns the first unused path. If all exist, it returns the name
+                    // without an index, even if that file exists.
                     while (postfixIndex < 1000)
                     {
                         string outputFilePath = postfixFileString + "_" + postfixIndex.ToString("D3")
@@ -709,6 +716,7 @@ namespace FenreVan.Controls.FileRecorder
 
                         if (!File.Exists(outputFilePath))
                         {
+                            this.recordingIndex = postfixIndex;
                             return outputFilePath;
                         }
                         postfixIndex++;
@@ -726,6 +734,7 @@ namespace FenreVan.Controls.FileRecorder
 
                         if (!File.Exists(outputFilePath))
                         {
+                            this.recordingIndex = postfixIndex;
                             return outputFilePath;
                         }
                         postfixIndex++;

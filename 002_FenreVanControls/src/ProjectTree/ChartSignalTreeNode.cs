@@ -25,7 +25,7 @@ namespace FenreVan.Controls.ProjectTree
             this.signal = signal;
             Text = signal.DisplayName;
             // Keeps the node text in step with DisplayName after renames. The signal keeps a
-            // reference to this node through the handler.
+            // reference to this node through the handler until the remove command removes it.
             signal.PropertyChanged += new PropertyChangedEventHandler(signal_PropertyChanged);
            
             // context menu
@@ -59,6 +59,7 @@ namespace FenreVan.Controls.ProjectTree
             {
                 RecorderChartFactory.MainChart.RemoveSignal(signal);
                 ProjectTreeFactory.RemoveChartSignalNode(signal);
+                signal.PropertyChanged -= new PropertyChangedEventHandler(signal_PropertyChanged);
             }
             catch (Exception ex)
             {

@@ -20,8 +20,8 @@ namespace FenreVan.Controls.ProjectTree
 			
             this.signal = signal;
 			this.Text = signal.DisplayName;
-			// The handler keeps this node subscribed to the signal for as long as the signal
-			// lives.
+			// The handler keeps this node subscribed to the signal until the remove command removes
+			// the node.
 			this.signal.PropertyChanged +=  new PropertyChangedEventHandler(signal_PropertyChanged);
 			
             
@@ -51,6 +51,7 @@ namespace FenreVan.Controls.ProjectTree
 				// The chart signal is removed first; if that throws, the tree node is kept.
 				RecorderChartFactory.MainChart.RemoveSignal( signal );
 				ProjectTreeFactory.RemoveChartSubSignalNode( signal );
+				this.signal.PropertyChanged -= new PropertyChangedEventHandler(signal_PropertyChanged);
 			}
             catch (Exception ex)
             {

@@ -27,13 +27,16 @@ namespace FenreVan.Controls.ProjectTree
         {
             try
             {
-                var dialog = new DeviceConfigForm();
-                dialog.ShowDialog();
-                if (dialog.Result == DialogResult.OK)
+                // Disposed when done with, as a form shown modally is not.
+                using (var dialog = new DeviceConfigForm())
                 {
-                    // Only a device confirmed with OK is requested from the factory; the tree is
-                    // not updated here.
-                    STKDeviceFactory.GetDevice(dialog.DeviceSNR);
+                    dialog.ShowDialog();
+                    if (dialog.Result == DialogResult.OK)
+                    {
+                        // Only a device confirmed with OK is requested from the factory; the tree
+                        // is not updated here.
+                        STKDeviceFactory.GetDevice(dialog.DeviceSNR);
+                    }
                 }
             }
             catch (Exception ex)

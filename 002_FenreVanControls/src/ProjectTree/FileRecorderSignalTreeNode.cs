@@ -20,7 +20,8 @@ namespace FenreVan.Controls.ProjectTree
             
             this.signal = signal;
 			this.Text = signal.DisplayName;
-            // The subscription is never removed, so the signal keeps a reference to this node.
+            // The remove command ends the subscription, so the signal keeps no reference to a node
+            // it removed.
             signal.PropertyChanged +=  new PropertyChangedEventHandler(signal_PropertyChanged);
 			
             //menu items
@@ -47,6 +48,7 @@ namespace FenreVan.Controls.ProjectTree
 				// The recorder signal is removed first; if that throws, the tree node stays.
 				FileRecorderFactory.MainFileRecorder.RemoveSignal( signal );
 				ProjectTreeFactory.RemoveFileRecorderSignalNode( signal );
+				signal.PropertyChanged -= new PropertyChangedEventHandler(signal_PropertyChanged);
 			}
             catch (Exception ex)
             {

@@ -20,8 +20,8 @@ namespace FenreVan.Controls.ProjectTree
         MenuItem removeCommand;
 
         /// <summary>
-        /// Each node subscribes to the model's PropertyChanged and never unsubscribes, so a removed
-        /// node stays reachable from its TreeSubSignal as long as that signal lives.
+        /// Each node subscribes to the model's PropertyChanged and unsubscribes when its remove
+        /// command has removed it.
         /// </summary>
         public FileRecorderSubSignalTreeNode(TreeSubSignal signal)
         {
@@ -63,6 +63,7 @@ namespace FenreVan.Controls.ProjectTree
                 FileRecorderFactory.MainFileRecorder.RemoveSignal(signal);
                 // ... and remove the node
                 ProjectTreeFactory.RemoveFileRecorderSubSignalNode(signal);
+                signal.PropertyChanged -= signal_PropertyChanged;
             }
             catch (System.Exception ex)
             {

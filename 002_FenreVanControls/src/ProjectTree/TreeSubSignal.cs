@@ -14,8 +14,10 @@ namespace FenreVan.Controls.ProjectTree
 {
     /// <summary>
     /// Tree item for a sub-signal. Its value is built from the parent signal's raw value, using
-    /// only the bits chosen in Bit00 to Bit14, then scaled.
+    /// only the bits chosen in Bit00 to Bit14, then scaled. Serializable like TreeSignal, whose
+    /// attribute it does not inherit.
     /// </summary>
+    [Serializable]
     public class TreeSubSignal : TreeSignal
     {
         private int subIndex;
@@ -469,8 +471,9 @@ namespace FenreVan.Controls.ProjectTree
         }
 
         /// <summary>
-        /// Binary deserialization restores only bitMask and subIndex here. The field names must
-        /// match those written in GetObjectData(SerializationInfo, StreamingContext).
+        /// Binary deserialization restores bitMask and subIndex here, and the bits from the mask.
+        /// The field names must match those written in GetObjectData(SerializationInfo,
+        /// StreamingContext).
         /// </summary>
         protected TreeSubSignal(SerializationInfo info, StreamingContext context)
             : base(info, context)
@@ -478,6 +481,9 @@ namespace FenreVan.Controls.ProjectTree
             // Read as ushort, matching the 15-bit range of the mask.
             bitMask = (ushort)info.GetValue("bitMask", typeof(ushort));
             subIndex = (int)info.GetValue("subIndex", typeof(int));
+            // Bit i of the mask is bits[i], see BuildBitMask.
+            for (int i = 0; i < bits.Length; i++)
+                bits[i] = (bitMask & (1u << i)) != 0;
         }
 
         /// <summary>

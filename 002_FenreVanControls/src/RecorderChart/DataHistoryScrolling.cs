@@ -118,10 +118,10 @@ namespace FenreVan.Controls.RecorderChart
             {
                 ulong startPosition = value;
 
-                // Clamped to the sample count so the window never starts past the recorded data.
-                if (startPosition > SampleCount)
+                // Clamped to the last sample so the window never starts past the recorded data.
+                if (startPosition >= SampleCount)
                 {
-                    startPosition = SampleCount;
+                    startPosition = SampleCount > 0 ? SampleCount - 1 : 0;
                 }
                 foreach (ITreeSignal signal in signals)
                 {

@@ -263,9 +263,9 @@ namespace FenreVan.Controls.RecorderChart
 
         /// <summary>
         /// Settings are reloaded from disk first so that values saved by another chart are picked
-        /// up. YAxisHighLimit is applied before the low limit, so each value is checked against the
-        /// other one already loaded. The CSV settings are written to the main chart, not to this
-        /// instance.
+        /// up. The low limit is applied before and after YAxisHighLimit, so a stored range below or
+        /// above the current one is taken whole. The CSV settings are written to the main chart,
+        /// not to this instance.
         /// </summary>
         public void OpenProperties()
         {
@@ -275,6 +275,7 @@ namespace FenreVan.Controls.RecorderChart
             // Scale Options
             this.CustomScale = Settings.Default.RecorderChart_CustomScale;
             this.XAxisUnit = (XAxisUnits)Convert.ToInt16(Settings.Default.RecorderChart_XAxisUnit);
+            this.YAxisLowLimit = Settings.Default.RecorderChart_YAxisLowLimit;
             this.YAxisHighLimit = Settings.Default.RecorderChart_YAxisHighLimit;
             this.YAxisLimitsAutomatic = Convert.ToBoolean(Settings.Default.RecorderChart_YAxisLimitsAutomatic);
             this.YAxisLowLimit = Settings.Default.RecorderChart_YAxisLowLimit;
