@@ -159,6 +159,25 @@ namespace FenreVan.Tests
         }
 
         [Fact]
+        public void ShortTimestampWrapWithoutALongTimestampAdvancesOneStep()
+        {
+            SampleBuffer buffer = new SampleBuffer { SampleCapacity = 10, VectorNumber = 1 };
+            buffer.ResetBuffer();
+            buffer.RecordSampleData = true;
+            MultiVariableParser parser = new MultiVariableParser(buffer);
+            parser.SPIFrameProtocol = SPIFrameProtocolModes.SPI_SINGLE_FRAME;
+            Func<uint, byte[]> longTime = ticks => BitConverter.GetBytes(ticks | 0x10);
+            Func<uint, byte[]> tspi = ticks => new byte[] { (byte)(0x20 | (ticks >> 8)), (byte)ticks, 1, 0 };
+            // The second wrap of the 12-bit short timestamp comes without a long timestamp frame.
+            byte[] frames = new[] { longTime(0x4000), tspi(0xFF0), longTime(0x5000), tspi(0x010), tspi(0xFF0), tspi(0x010) }.SelectMany(f => f).ToArray();
+            typeof(MultiVariableParser).GetMethod("ParsePakageData", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(parser, new object[] { frames, (uint)frames.Length });
+
+            Signal signal = new Signal(0, buffer);
+            Assert.Equal(new uint[] { 0x4FF0, 0x5010, 0x5FF0, 0x6010 }, Enumerable.Range(0, 4).Select(k => (uint)Math.Round(signal.GetTime(k).Value * MultiVariableParser.TIMESTEP_FREQUENCY_Hz)));
+        }
+
+        [Fact]
         public void RingBufferWrapsAndWindowsScroll()
         {
             SampleBuffer buffer = new SampleBuffer { SampleCapacity = 10, VectorNumber = 1 };
@@ -178,6 +197,7 @@ namespace FenreVan.Tests
 
             IReadWindow window = new Signal(0, buffer).ReadWindow;
             window.Size = 4;
+            Assert.Equal(15, window.GetY(0).Value); // a new window starts at the oldest sample
             window.ScrollToBufferEnd();
             Assert.Equal(new double[] { 21, 22, 23, 24 }, Enumerable.Range(0, 4).Select(k => window.GetY(k).Value));
             window.StartPosition = 0;

@@ -270,7 +270,7 @@ namespace FenreVan.SPIToolkit
             {
                 if (countLongTimeStamps == 0)
                 {
-                    longTimeStamp += (2 * LONG_TIMESTAMP_STEP - 1);
+                    longTimeStamp += LONG_TIMESTAMP_STEP;
                 }
                 else
                     countLongTimeStamps = 0;

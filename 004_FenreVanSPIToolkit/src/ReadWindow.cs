@@ -34,7 +34,7 @@ namespace FenreVan.SPIToolkit  {
             // is set.
             size = 1000;
             startPosition = 0;
-            windowStartIndex = 0;
+            windowStartIndex = sampleBuffer.BufferStartIndex;
             defaultTimeValue = new STKValueTime();
             missingValue = new STKValue();
         }

@@ -190,7 +190,17 @@ namespace FenreVan.SPIToolkit
             // DoWork, on success and on failure alike.
             ftdiDevice = FTDIFactory.MakeFTDIDevice();
             OpenFTDIDEvice();
-            ConfigureFTDIDevice();
+            // A handle that can't be configured is closed again, so the port stays free.
+            try
+            {
+                ConfigureFTDIDevice();
+            }
+            catch (Exception)
+            {
+                ftdiDevice.Close();
+                ftdiDevice = null;
+                throw;
+            }
 
             //**************** start flashing
             // Cleared before each run so WasFlashingSuccessful reports only the latest flash; it
