@@ -271,28 +271,28 @@ namespace FenreVan.SPIToolkit
 
             try
             {
-                List<byte> Arr = new List<byte>(SRECORD_MAX_LENGTH_LINE);
+                List<byte> recordLine = new List<byte>(SRECORD_MAX_LENGTH_LINE);
                 //**************** extract one SRecord line and send per iteration
                 while (bytesIndex < szBuffer.Length)
                 {
-                    Arr.Clear();
+                    recordLine.Clear();
                     // Collects one record up to the first CR or LF; the terminator itself is not
                     // yet consumed.
                     while (bytesIndex < szBuffer.Length && szBuffer[bytesIndex] != '\n' && szBuffer[bytesIndex] != '\r')
                     {
-                        Arr.Add(szBuffer[bytesIndex]);
+                        recordLine.Add(szBuffer[bytesIndex]);
                         bytesIndex++;
                     }
 
                     //skip empty lines
-                    if (Arr.Count != 0)
+                    if (recordLine.Count != 0)
                     {
                         // After a non-empty record, the CR/LF and everything else up to the next
                         // 'S' are appended, so each write carries the record with its line ending.
                         // At end of file the loop stops at the buffer length.
                         while (bytesIndex < szBuffer.Length && szBuffer[bytesIndex] != 'S') 
                         {
-                            Arr.Add(szBuffer[bytesIndex]);
+                            recordLine.Add(szBuffer[bytesIndex]);
                             bytesIndex++;
                         }
                     }
@@ -307,7 +307,7 @@ namespace FenreVan.SPIToolkit
                     const int maxLoopCount = 1000;
 
                     #region //reduce the rate of bytes to send - check if remote processor is ready for next line
-                    if (Arr.Count > 0)
+                    if (recordLine.Count > 0)
                     {
                         uint txBytesWating = ftdiDevice.GetTxBytesWaiting();
                         // Waits while more than 1000 bytes are still queued for transmission, so
@@ -323,14 +323,14 @@ namespace FenreVan.SPIToolkit
                     #region upload one S-Record
 
                     uint bytesWritten = 0;
-                    if (Arr.Count > 0)
+                    if (recordLine.Count > 0)
                     {
-                        bytesWritten = ftdiDevice.Write(Arr.ToArray(), (uint)Arr.Count);
+                        bytesWritten = ftdiDevice.Write(recordLine.ToArray(), (uint)recordLine.Count);
                         dataSent += (int)bytesWritten;
                         // A short write is treated as fatal; CheckResponse runs first so a boot
                         // loader error message, if already received, is raised instead of the
                         // generic write failure.
-                        if (bytesWritten < Arr.Count)
+                        if (bytesWritten < recordLine.Count)
                         {
                             CheckResponse();
                             throw new STKException("Failed to write to device " + serialNumber + " (error )");

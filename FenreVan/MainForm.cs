@@ -487,10 +487,10 @@ namespace FenreVan
 
         // Refresh the PropertyGrid only if it doesn't have the focus.
         // Otherwise editing the grid isn't possible anymore :-)
-        System.Windows.Forms.Control testControl = FindFocusedControl(this);
+        System.Windows.Forms.Control focusedControl = FindFocusedControl(this);
         // Focus on a control inside the grid (its editor, or the button of an open drop-down list)
         // means an edit is in progress. Refreshing then would discard it.
-        if (!this.propertyGridControl1.Contains(testControl))
+        if (!this.propertyGridControl1.Contains(focusedControl))
           this.propertyGridControl1.Refresh();
 
         device.SendChangedProperties();                 // Just checks if the properties of the device have changed, and updates

@@ -683,27 +683,27 @@ namespace FenreVan.Controls.FileRecorder
             // A later split fragment starts the search at its recording's index.
             int postfixIndex = this.postFix > 0 ? this.recordingIndex : 0;
 
-            string postifx = "";
+            string splitPostfix = "";
 
-            string postfixFileString = this.recorderFolder + @"\" + this.prefix + "_"
+            string filePathStart = this.recorderFolder + @"\" + this.prefix + "_"
                 + this.fileName + "_";
 
             if (this.splitFile == true)
             {
                 // The fragment number is added only when splitting is on. Otherwise that part of
                 // the name stays empty.
-                postifx = this.postFix.ToString("D3");
+                splitPostfix = this.postFix.ToString("D3");
             }
 
             switch (this.recorderFileNameFormat)
             {
                 case FileNameFormats.Prefix:
-                    return postfixFileString + "_" + postifx + "." + extension;
+                    return filePathStart + "_" + splitPostfix + "." + extension;
 
                 case FileNameFormats.Prefix_Date:
                     // The date is written as yyyy-MM-dd, which holds no path characters.
-                    return postfixFileString + "_" + DateTime.Today.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)
-                        + "_" + postifx + "." + extension;
+                    return filePathStart + "_" + DateTime.Today.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)
+                        + "_" + splitPostfix + "." + extension;
 
                 case FileNameFormats.Prefix_Index:
                     // Tries indexes 000 to 999 (a later fragment from its recording's index on)
@@ -711,8 +711,8 @@ namespace FenreVan.Controls.FileRecorder
                     // without an index, even if that file exists.
                     while (postfixIndex < 1000)
                     {
-                        string outputFilePath = postfixFileString + "_" + postfixIndex.ToString("D3")
-                            + "_" + postifx + "." + extension;
+                        string outputFilePath = filePathStart + "_" + postfixIndex.ToString("D3")
+                            + "_" + splitPostfix + "." + extension;
 
                         if (!File.Exists(outputFilePath))
                         {
@@ -722,15 +722,15 @@ namespace FenreVan.Controls.FileRecorder
                         postfixIndex++;
                     }
 
-                    return postfixFileString + "_" + postifx + "." + extension;
+                    return filePathStart + "_" + splitPostfix + "." + extension;
 
                 case FileNameFormats.Prefix_Date_Index:
 
                     // find index postfix which is not already used
                     while (postfixIndex < 1000)
                     {
-                        string outputFilePath = postfixFileString + "_" + DateTime.Today.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)
-                            + "_" + postfixIndex.ToString("D3") + "_" + postifx + "." + extension;
+                        string outputFilePath = filePathStart + "_" + DateTime.Today.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)
+                            + "_" + postfixIndex.ToString("D3") + "_" + splitPostfix + "." + extension;
 
                         if (!File.Exists(outputFilePath))
                         {
@@ -740,7 +740,7 @@ namespace FenreVan.Controls.FileRecorder
                         postfixIndex++;
                     }
 
-                    return postfixFileString + "_" + postifx + "." + extension;
+                    return filePathStart + "_" + splitPostfix + "." + extension;
                 default:
                     // Reached only for values outside the enum, which a cast from settings can
                     // produce.

@@ -192,9 +192,9 @@ namespace FenreVan.Controls.ProjectTree
             // Raises PropertyChanged only when the value actually changes.
             set
             {
-                EnumSymbolType temp = symbolType;
+                EnumSymbolType oldSymbolType = symbolType;
                 symbolType = value;
-                if(temp != value)
+                if(oldSymbolType != value)
                      if(PropertyChanged != null)
                         PropertyChanged(this, new PropertyChangedEventArgs("SymbolType"));
             }
@@ -387,9 +387,9 @@ namespace FenreVan.Controls.ProjectTree
                         // For example, 0x7FFF goes to 0xFFFE, which is -2 as a short, and -2 >> 1
                         // is -1. Likewise, 0x4000 gives -16384.
                         data = data << 1;
-                        int dummy = (short)data;
-                        dummy = dummy >> 1;
-                        value = dummy;
+                        int signedValue = (short)data;
+                        signedValue = signedValue >> 1;
+                        value = signedValue;
                     }
                     break;
             }

@@ -432,8 +432,8 @@ namespace FenreVan.Controls.ProjectTree
             bool firstValue = true;
             int i;
 
-            STKValue unit = stkSignal.ReadWindow.GetY(windowIndex) as STKValue;
-            uint rawValueU = unit.Value_DU;
+            STKValue stkValue = stkSignal.ReadWindow.GetY(windowIndex) as STKValue;
+            uint rawValueU = stkValue.Value_DU;
             // Clears the unchosen bits. The loop also tests only chosen bits, so the packed value
             // depends only on the selection.
             rawValueU &= this.bitMask;

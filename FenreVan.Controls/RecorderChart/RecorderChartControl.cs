@@ -54,7 +54,7 @@ namespace FenreVan.Controls.RecorderChart
         private string[] allReadWindowSizesStr = new string[] {"10 Samples", "20 Samples", "50 Samples", "100 Samples", "200 Samples", "500 Samples", "1k Samples", "2k Samples", "5k Samples",
                                                                 "10k Samples", "20k Samples", "50k Samples", "100k Samples", "200k Samples"};
 
-        private TriggerEvent h;
+        private TriggerEvent triggerEventDetected;
         private TriggeredScrolling triggeredScrolling;
         private DataHistoryScrolling historyScrolling;
 
@@ -95,30 +95,31 @@ namespace FenreVan.Controls.RecorderChart
         /// <summary>
         /// Handlers are added and removed with a compare-and-swap loop. This keeps the delegate
         /// field consistent when subscribers change on several threads at once. If another thread
-        /// replaces h between the read and the swap, the loop retries with the new value.
+        /// replaces triggerEventDetected between the read and the swap, the loop retries with the
+        /// new value.
         /// </summary>
         public event TriggerEvent TriggerEventDetected
         {
             add
             {
-                TriggerEvent handler = h;
+                TriggerEvent handler = triggerEventDetected;
                 TriggerEvent compareTo;
                 do
                 {
                     compareTo = handler;
                     TriggerEvent temp = (TriggerEvent)Delegate.Combine(compareTo, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref h, temp, compareTo);
+                    handler = System.Threading.Interlocked.CompareExchange(ref triggerEventDetected, temp, compareTo);
                 } while (handler != compareTo);
             }
             remove
             {
-                TriggerEvent handler = h;
+                TriggerEvent handler = triggerEventDetected;
                 TriggerEvent compareTo;
                 do
                 {
                     compareTo = handler;
                     TriggerEvent temp = (TriggerEvent)Delegate.Remove(compareTo, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref h, temp, compareTo);
+                    handler = System.Threading.Interlocked.CompareExchange(ref triggerEventDetected, temp, compareTo);
                 } while (handler != compareTo);
             }
         } 
@@ -340,7 +341,7 @@ namespace FenreVan.Controls.RecorderChart
             if (singleShot)
             {
                 recording = false;
-                h.Invoke();
+                triggerEventDetected.Invoke();
             }
         }
 
@@ -907,7 +908,7 @@ namespace FenreVan.Controls.RecorderChart
         /// <summary>
         /// This is a linear search by curve. It returns null when the curve belongs to no signal.
         /// </summary>
-        private ITreeSignal GetSignalFromSignalID(LineItem lineItem)
+        private ITreeSignal GetSignalFromLineItem(LineItem lineItem)
         {
             foreach (KeyValuePair<ITreeSignal, LineItem> pair in signals)
             {
