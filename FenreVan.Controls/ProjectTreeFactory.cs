@@ -269,8 +269,7 @@ namespace FenreVan.Controls
             foreach (Object node in new System.Collections.ArrayList(tree.Chart.Nodes))
             {
 				// Exact type match, so subclasses of the node type are not matched.
-				Type typeNode = typeof(ChartSubSignalTreeNode);
-				if (node.GetType() == typeNode )
+				if (node.GetType() == typeof(ChartSubSignalTreeNode) )
 				{
 					if ((( node as ChartSubSignalTreeNode).Signal.DeviceSNR == signal.deviceSNR )
 						&&
@@ -289,8 +288,7 @@ namespace FenreVan.Controls
 		{
 			foreach ( Object node in new System.Collections.ArrayList( tree.Chart.Nodes ))
 			{
-				Type typeNode = typeof( ChartSignalTreeNode );
-				if ( node.GetType() == typeNode )
+				if ( node.GetType() == typeof( ChartSignalTreeNode ) )
 				{
 					if (( ( node as ChartSignalTreeNode ).Signal.DeviceSNR == signal.deviceSNR )
 					    && ( ( node as ChartSignalTreeNode ).Signal.SignalID == signal.signalID ))
@@ -311,8 +309,7 @@ namespace FenreVan.Controls
             //verify if exist an equal subsignal on tree, return it if exist
             foreach (Object node in tree.Chart.Nodes )
             {
-            	Type typeNode = typeof( ChartSubSignalTreeNode );
-            	if ( node.GetType() == typeNode )
+            	if ( node.GetType() == typeof( ChartSubSignalTreeNode ) )
             	{
 	            	if (( ( node as ChartSubSignalTreeNode ).Signal.DeviceSNR == deviceSNR )
 	            	    && ( ( node as ChartSubSignalTreeNode ).Signal.SignalID == signalID )
@@ -335,8 +332,7 @@ namespace FenreVan.Controls
             //verify if exist an equal subsignal on tree, return it if exist
             foreach (Object node in tree.Chart.Nodes )
             {
-            	Type typeNode = typeof( ChartSignalTreeNode );
-            	if ( node.GetType() == typeNode )
+            	if ( node.GetType() == typeof( ChartSignalTreeNode ) )
             	{
 	            	if (( ( node as ChartSignalTreeNode ).Signal.DeviceSNR == deviceSNR )
 	            	    && ( ( node as ChartSignalTreeNode ).Signal.SignalID == signalID ) )
@@ -361,8 +357,7 @@ namespace FenreVan.Controls
 			//verify if signal exist on tree, return it if exist
 			foreach ( Object node in tree.FileRecorder.Nodes )
 			{
-				Type typeNode = typeof( FileRecorderSignalTreeNode );
-				if ( node.GetType() == typeNode )
+				if ( node.GetType() == typeof( FileRecorderSignalTreeNode ) )
 				{
 					if (( ( node as FileRecorderSignalTreeNode ).Signal.DeviceSNR == deviceSNR )
 					    && ( ( node as FileRecorderSignalTreeNode ).Signal.SignalID == signalID ) )
@@ -384,8 +379,7 @@ namespace FenreVan.Controls
 			//verify if exist an equal subsignal on tree, return it if exist
 			foreach ( Object node in tree.FileRecorder.Nodes )
 			{
-				Type typeNode = typeof( FileRecorderSubSignalTreeNode );
-				if ( node.GetType() == typeNode )
+				if ( node.GetType() == typeof( FileRecorderSubSignalTreeNode ) )
 				{
 					if (( ( node as FileRecorderSubSignalTreeNode ).Signal.DeviceSNR == deviceSNR )
 					    && ( ( node as FileRecorderSubSignalTreeNode ).Signal.SignalID == signalID )
@@ -407,8 +401,7 @@ namespace FenreVan.Controls
 		{
 			foreach ( Object node in new System.Collections.ArrayList( tree.FileRecorder.Nodes ))
 			{
-				Type typeNode = typeof( FileRecorderSubSignalTreeNode );
-				if ( node.GetType() == typeNode )
+				if ( node.GetType() == typeof( FileRecorderSubSignalTreeNode ) )
 				{
 					if (( ( node as FileRecorderSubSignalTreeNode ).Signal.DeviceSNR == signal.deviceSNR )
 					    && ( ( node as FileRecorderSubSignalTreeNode ).Signal.SignalID == signal.signalID )
@@ -426,8 +419,7 @@ namespace FenreVan.Controls
 		{
 			foreach ( Object node in new System.Collections.ArrayList( tree.FileRecorder.Nodes ))
 			{
-				Type typeNode = typeof( FileRecorderSignalTreeNode );
-				if ( node.GetType() == typeNode )
+				if ( node.GetType() == typeof( FileRecorderSignalTreeNode ) )
 				{
 					if (( ( node as FileRecorderSignalTreeNode ).Signal.DeviceSNR == signal.deviceSNR )
 					    && ( ( node as FileRecorderSignalTreeNode ).Signal.SignalID == signal.signalID ))
@@ -503,8 +495,7 @@ namespace FenreVan.Controls
 				}
 			}
 			// If not found return new Subsignal
-			TreeSubSignal subSignal = new TreeSubSignal();
-			return subSignal;
+			return new TreeSubSignal();
 		}
 		
 		/// <summary>
@@ -543,8 +534,7 @@ namespace FenreVan.Controls
 				}
 			}
 			// If not found return new Subsignal
-			TreeSubSignal subSignal = new TreeSubSignal();
-			return subSignal;
+			return new TreeSubSignal();
 		}
 
 		/// <summary>

@@ -279,7 +279,7 @@ namespace FenreVan.SPIToolkit
             tmpTimeStamp = longTimeStamp + tmpTimeValue;
             if (tmpTimeStamp > timeStampOld + 2 * LONG_TIMESTAMP_STEP - 1)
                 diff = tmpTimeStamp - timeStampOld;
-            time_s = (double)(tmpTimeStamp) / TIMESTEP_FREQUENCY_Hz;
+            time_s = tmpTimeStamp / TIMESTEP_FREQUENCY_Hz;
             timeStampOld = tmpTimeStamp;
             return time_s;
         }

@@ -60,20 +60,17 @@ namespace FenreVan.SPIToolkit
 
         public STKValueTime WindowStartTime()
         {
-            STKValueTime time = new STKValueTime();
-            return time;
+            return new STKValueTime();
         }
 
         public ISTKValue GetY(int windowIndex)
         {
-            STKValue y = new STKValue();
-            return y;
+            return new STKValue();
         }
 
         public STKValueTime GetTime(int windowIndex)
         {
-            STKValueTime time = new STKValueTime();
-            return time;
+            return new STKValueTime();
         }
 
         public ISTKPoint this[int windowIndex]

@@ -418,11 +418,11 @@ namespace FenreVan.SPIToolkit
 			        bytesRead = ftdiDevice.Read_unchecked(inputData, 1);
 			        // '.' characters are only counted and XON characters are dropped, so the
 			        // logged response holds just the boot loader's text messages.
-			        if ((char)inputData[0] == BOOT_INDICATION_SYMBOL)
+			        if (inputData[0] == BOOT_INDICATION_SYMBOL)
 			        {
 				        bootIndicationCount++;
 			        }
-			        if ((char)inputData[0] != BOOT_INDICATION_SYMBOL && (char)inputData[0] != XON) //'.'
+			        if (inputData[0] != BOOT_INDICATION_SYMBOL && inputData[0] != XON) //'.'
 			        {
 				        response.Append(Encoding.ASCII.GetString(inputData));
 			        }

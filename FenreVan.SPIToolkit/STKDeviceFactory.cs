@@ -320,7 +320,7 @@ namespace FenreVan.SPIToolkit {
         public static void ResetSignalBuffers() {
             foreach (STKDevice device in deviceList.Values) {
                 foreach (ISTKSignal signal in device.Signals.Values) {
-                    (((signal as Signal).ReadWindow as ReadWindow)).ResetWindowAndBuffer();
+                    signal.ReadWindow.ResetWindowAndBuffer();
                 }
                 // Resets the device buffer after its windows, which have already reset it once
                 // through ResetWindowAndBuffer.

@@ -410,7 +410,7 @@ namespace FenreVan.Controls.ProjectTree
         /// </summary>
         public double GetYFromBuffer(int bufferIndex)
         {
-            STKValue stkValue = stkSignal.GetY(bufferIndex) as STKValue;;
+            STKValue stkValue = stkSignal.GetY(bufferIndex) as STKValue;
 
             if (stkValue.Missing)
                 return Double.MaxValue;
@@ -486,7 +486,7 @@ namespace FenreVan.Controls.ProjectTree
         {
             // Adding, removing or renaming a key here must be mirrored in the deserialization
             // constructor.
-            info.AddValue("version", (int)1); 
+            info.AddValue("version", 1); 
             info.AddValue("signalID", signalID);
             info.AddValue("deviceSNR", deviceSNR);
             info.AddValue("displayName", displayName);
@@ -549,12 +549,10 @@ namespace FenreVan.Controls.ProjectTree
                     case "SymbolType":
                         // Enums are stored as their integer value, see AppendAllProperties. Values
                         // must fit in an Int16.
-                        var newSymbolType = (EnumSymbolType)System.Convert.ToInt16(node.InnerText);
-                        this.SymbolType = newSymbolType;
+                        this.SymbolType = (EnumSymbolType)System.Convert.ToInt16(node.InnerText);
                         break;
                     case "DataType":
-                        var newDataType = (SignalDataTypes)System.Convert.ToInt16(node.InnerText);
-                        this.DataType = newDataType;
+                        this.DataType = (SignalDataTypes)System.Convert.ToInt16(node.InnerText);
                         break;
                     case "Scale":
                         // Parsed with the current culture, matching the culture-dependent ToString
@@ -601,9 +599,9 @@ namespace FenreVan.Controls.ProjectTree
             AppendProperty(strb, "LineWidth", this.LineWidth.ToString());
             AppendProperty(strb, "SymbolType", ((int)this.SymbolType).ToString());
             AppendProperty(strb, "DataType", ((int)this.DataType).ToString());
-            AppendProperty(strb, "Scale", ((double)this.Scale).ToString());
-            AppendProperty(strb, "Offset", ((double)this.Offset).ToString());
-            AppendProperty(strb, "Phase", ((double)this.Phase).ToString());
+            AppendProperty(strb, "Scale", this.Scale.ToString());
+            AppendProperty(strb, "Offset", this.Offset.ToString());
+            AppendProperty(strb, "Phase", this.Phase.ToString());
             AppendProperty(strb, "Unit", this.Unit.ToString());
             AppendProperty(strb, "IsInChart", this.IsInChart.ToString());
             AppendProperty(strb, "IsInFileRecorder", this.IsInFileRecorder.ToString());

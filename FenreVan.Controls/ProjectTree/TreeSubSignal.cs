@@ -293,7 +293,7 @@ namespace FenreVan.Controls.ProjectTree
             {
                 if (bits[i])
                 {
-                    bitMask |= (ushort) 1;
+                    bitMask |= 1;
                 }
                 // Skipping the shift for bit 0 keeps the mask aligned. Without it every selected
                 // bit would move up one place.
@@ -453,7 +453,7 @@ namespace FenreVan.Controls.ProjectTree
                 // Shifts on every step, chosen or not, to keep bitPattern aligned with i.
                 bitPattern >>= 1;
             }
-            return Convert.ToDouble(Convert.ToDouble(value) * scale + offset);
+            return value * scale + offset;
 
         }
 

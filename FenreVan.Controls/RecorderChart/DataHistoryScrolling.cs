@@ -232,8 +232,6 @@ namespace FenreVan.Controls.RecorderChart
         /// </summary>
         private ulong CalculateStartPosition(int newSelectedPage)
         {
-            ulong startPosition = 0;
-
             if (SamplePages == 1)
             {
                 return 0;
@@ -247,10 +245,8 @@ namespace FenreVan.Controls.RecorderChart
             {
                 newSelectedPage = SamplePages;
             }
-            
-                startPosition = (ulong)(newSelectedPage - 1) * (ulong)ReadWindowSize;
-            
-            return startPosition;
+
+            return (ulong)(newSelectedPage - 1) * (ulong)ReadWindowSize;
         } 
 
         #endregion Methods

@@ -288,7 +288,7 @@ namespace FenreVan.Controls.RecorderChart
             // CSV Export
              this.SaveStyle = (SaveStyles)Convert.ToInt16(Settings.Default.RecorderChart_SaveStyle);
              this.ShowLegend = Convert.ToBoolean(Settings.Default.RecorderChart_ShowLegend);
-             RecorderChartFactory.MainChart.CSVconfig.DecimalSymbol = (ZedGraphControlSaveDataAsCSV.DecimalSeperator)(int)Convert.ToInt16(Settings.Default.FileRecorder_DecimalSymbol);
+             RecorderChartFactory.MainChart.CSVconfig.DecimalSymbol = (ZedGraphControlSaveDataAsCSV.DecimalSeperator)Convert.ToInt16(Settings.Default.FileRecorder_DecimalSymbol);
              // Empty separators are skipped, and the current CSV separators are kept.
              if (Settings.Default.FileRecorder_EntrySeparator.Length > 0)
              {
@@ -396,7 +396,7 @@ namespace FenreVan.Controls.RecorderChart
             }
             
             toolStripComboBoxWindowSize.Items.Clear();
-            toolStripComboBoxWindowSize.Items.AddRange((object[])tempWindowSizes);
+            toolStripComboBoxWindowSize.Items.AddRange(tempWindowSizes);
             // If the earlier selection is not in the new, shorter list, the largest remaining
             // entry is chosen.
             if(selectedIndex < tempWindowSizes.Length)
@@ -462,9 +462,7 @@ namespace FenreVan.Controls.RecorderChart
             lineItem.Line.IsVisible=signal.LineVisible;
             // Samples are drawn as steps, holding each value until the next sample.
             lineItem.Line.StepType = StepType.ForwardStep;
-            // The cast assumes every added signal is a TreeSignal. Any other ITreeSignal would
-            // give a null reference here.
-            lineItem.Tag = (signal as TreeSignal).SignalID;
+            lineItem.Tag = signal.SignalID;
             lineItem.Line.Width = signal.Width;
             signals.Add(signal, lineItem);
             signal.IsInChart = true;

@@ -56,8 +56,7 @@ namespace FenreVan.Controls.RecorderChart
         {
             // The copy wraps the same signal but has its own PointPair, so the two do not
             // overwrite each other's points.
-            ZedGraphSignal signal = new ZedGraphSignal(this.signal);
-            return signal;
+            return new ZedGraphSignal(this.signal);
         }
 
         /// <summary>
