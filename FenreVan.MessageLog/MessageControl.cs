@@ -450,7 +450,7 @@ namespace FenreVan.MessageLog
 
             foreach (System.Windows.Forms.ListViewItem listViewItem in listView.Items)
             {
-                if (listViewItem.ImageIndex == 1)
+                if (listViewItem.ImageIndex == (int)EnumMessageType.Message)
                     strCopy.AppendLine(listViewItem.SubItems[1].Text + "\t" + listViewItem.SubItems[2].Text);
             }
 

@@ -358,8 +358,8 @@ namespace FenreVan.SPIToolkit
         /// </summary>
         private bool CRC16Check(byte[] pakageData)
         {
-            ushort crc = crc16Calc(pakageData, (ushort)((pakageData.Length) - 2), 0x00);
-            return (crc == BitConverter.ToUInt16(pakageData, 20));
+            ushort crc = crc16Calc(pakageData, (ushort)(pakageData.Length - CRC_SIZE), 0x00);
+            return (crc == BitConverter.ToUInt16(pakageData, (int)USB_PAKAGE_SIZE));
         }
 
         /// <summary>

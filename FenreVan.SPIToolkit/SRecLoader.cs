@@ -478,7 +478,7 @@ namespace FenreVan.SPIToolkit
                         // Two hex digits from index 11 of the whole log; if they are not found or
                         // not hex, the code stays ERROR_FLASH. An out-of-range value is cast
                         // anyway and prints as a number.
-                        int code = Convert.ToInt16((response.ToString().Substring(erorCodeStartIndex, 2)), 16);
+                        int code = Convert.ToInt16(response.ToString().Substring(erorCodeStartIndex, errorCodeLength), 16);
                         errorCode = (SRecErrorCodes)code;
                     }
                     catch (Exception)

@@ -204,14 +204,14 @@ namespace FenreVan.Controls.RecorderChart
             {
                 if(this.historyScrolling.SampleCount != 0)
                 {
-                    readWindowStart = (this.historyScrolling.ReadWindowStartPosition * 100) / this.historyScrolling.SampleCount;
-                    readWindowEnd = (ulong)(((long)this.historyScrolling.ReadWindowStartPosition + this.historyScrolling.ReadWindowSize) * 100) / this.historyScrolling.SampleCount;
+                    readWindowStart = (this.historyScrolling.ReadWindowStartPosition * PROGRESSBAR_MAXVALUE) / this.historyScrolling.SampleCount;
+                    readWindowEnd = (ulong)(((long)this.historyScrolling.ReadWindowStartPosition + this.historyScrolling.ReadWindowSize) * PROGRESSBAR_MAXVALUE) / this.historyScrolling.SampleCount;
                 }
 
                 // A window that runs past the last stored sample would give more than 100 percent,
                 // so the end is held at 100.
-                if(readWindowEnd > 100)
-                    readWindowEnd = 100;
+                if(readWindowEnd > PROGRESSBAR_MAXVALUE)
+                    readWindowEnd = PROGRESSBAR_MAXVALUE;
 
                 // almost due to rounding issue
                 if(readWindowStart > readWindowEnd)
@@ -889,7 +889,7 @@ namespace FenreVan.Controls.RecorderChart
                 // The click position becomes a percent of the bar width. For example, x = 30 on a
                 // 100-pixel bar gives 30, so the window starts at 30 % of the stored samples.
                 ulong buttondPosInPercent  = (ulong)((e as MouseEventArgs).X * PROGRESSBAR_MAXVALUE / this.toolStripProgressBarBuffer.Width);
-                this.historyScrolling.ReadWindowStartPosition = (this.historyScrolling.SampleCount * buttondPosInPercent) / 100;
+                this.historyScrolling.ReadWindowStartPosition = (this.historyScrolling.SampleCount * buttondPosInPercent) / PROGRESSBAR_MAXVALUE;
             }
         }
 
